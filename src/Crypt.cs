@@ -59,7 +59,8 @@ public class Crypt
 		byte[] decryptBuf = new byte[src.Length];
 		MemoryStream decryptStream = new MemoryStream(src);
 		CryptoStream cs = new CryptoStream(decryptStream, decrypt, CryptoStreamMode.Read);
-		int length = cs.Read(decryptBuf, 0, decryptBuf.Length);
+		int length = 0, read;
+		while((read = cs.Read(decryptBuf, length, decryptBuf.Length - length)) > 0) length += read;
 
 		return Encoding.UTF8.GetString(decryptBuf, 0, length);
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Type = Note.Type;
 
 public class FallNote : TapNote {
     public static FallNote CreateFall(float sec) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Type = Note.Type;
 
 public class FlipNote : TapNote {
     [SerializeField]

@@ -13,10 +13,10 @@ public class FragmentCube : MonoBehaviour {
     public static void Create(Vector3 p, Vector3 velosity, float range, float size, float lifetime, int count) {
         for (int i=0; i<count; ++i) {
             // Fragments scatter in the upper hemisphere only, biased by the given velocity.
-            Vector3 v = UnityEngine.Random.onUnitSphere * (range * ExRand.F(0.5f,1.8f));
+            Vector3 v = UnityEngine.Random.onUnitSphere * (range * Rand.F(0.5f,1.8f));
             v.y = v.y.Abs();
             v += velosity;
-            Create(p + v * 2f, v, size * ExRand.F(0.7f,1.5f), lifetime * ExRand.F(0.9f, 1.1f));
+            Create(p + v * 2f, v, size * Rand.F(0.7f,1.5f), lifetime * Rand.F(0.9f, 1.1f));
         }
     }
 
@@ -31,7 +31,7 @@ public class FragmentCube : MonoBehaviour {
         P = p;
         V = v;
         R = transform.rotation;
-        RV = new Vector4(Rand.FS(), ExRand.FS(), ExRand.FS(), ExRand.FS()*10f);
+        RV = new Vector4(Rand.FS(), Rand.FS(), Rand.FS(), Rand.FS()*10f);
         size = s;
         lifetime = lt;
 

@@ -1,4 +1,6 @@
 using UnityEngine;
+using Type = Note.Type;
+using Eval = Note.Eval;
 
 public class JumpPitNote : TapNote {
     [SerializeField]

@@ -8,6 +8,7 @@ public class PlayScene : MonoBehaviour {
     void Awake() {
         I= this;
         LoadingPanel.Create();
+        Runner.Create();
     }
 
     void Start() {

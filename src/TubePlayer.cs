@@ -135,7 +135,7 @@ public class TubePlayer : MonoBehaviour
 		return true;
 	}
 
-	public bool Seek(float delta, bool warp)
+	public bool Seek(float delta, bool warp = false)
 	{
 		if(CanSeek())
 		{
