@@ -16,7 +16,6 @@ public static class Program
 		Scenes.Register();
 		Prefabs.Register();
 		Engine.Start(args.Length > 0 ? args[0] : "TitleScene");
-		Engine.Frame();
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null)
 		{
@@ -92,6 +91,8 @@ public static class Program
 		{
 			var text = go.GetComponent<Text>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", "\\n"));
+			var button = go.GetComponent<Button>();
+			if (button != null && button.colors.normalColor != ColorBlock.defaultColorBlock.normalColor) Console.WriteLine("  " + go.name + " marked " + button.colors.normalColor);
 			var slider = go.GetComponent<Slider>();
 			if (slider != null) Console.WriteLine("  " + go.name + " = " + slider.value.ToString("F2"));
 		}

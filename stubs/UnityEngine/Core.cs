@@ -37,7 +37,7 @@ namespace UnityEngine
 
 	public class Object
 	{
-		public string name;
+		public virtual string name { get; set; }
 		internal bool destroyed;
 
 		public static bool operator ==(Object a, Object b)
@@ -131,6 +131,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
+		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Transform transform => gameObject.transform;
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -213,7 +214,7 @@ namespace UnityEngine
 
 		/// <summary>The player's scene list: each builder makes that scene's objects.</summary>
 		public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		/// <summary>Called at the start of each frame, before the scripts (host services).</summary>
+		/// <summary>Called each frame after the scripts' Update (host services: network, ads).</summary>
 		public static event Action OnFrame;
 		public static bool quit;
 
@@ -223,7 +224,6 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = go;
-			c.name = go.name;
 			go.components.Add(c);
 			return c;
 		}
@@ -399,7 +399,6 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += Time.frameStep;
-			OnFrame?.Invoke();
 
 			foreach (var c in pendingStart.ToArray())
 			{
@@ -410,6 +409,7 @@ namespace UnityEngine
 				Message(c, "Start");
 			}
 			Each("Update");
+			OnFrame?.Invoke();
 			foreach (var co in coroutines.ToArray())
 			{
 				if (co.done) continue;

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the start program on typed commands, as a player would, with its own save folder.</summary>
+public class Player
+{
+	public static readonly string Root = FindRoot();
+	public readonly string SaveDir = Directory.CreateTempSubdirectory("save").FullName;
+	public string Version = "1.4", Lang = "en_US.UTF-8", RemoteSettings = Path.Combine(Root, "stubs/remote-settings.json");
+
+	static string FindRoot()
+	{
+		var dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.slnx"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	/// <summary>The commands' output (what the program printed).</summary>
+	public string Run(string commands, string scene = "TitleScene")
+	{
+		var info = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), scene })
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Root,
+		};
+		info.Environment["GAME_SAVE_DIR"] = SaveDir;
+		info.Environment["GAME_VERSION"] = Version;
+		info.Environment["GAME_REMOTE_SETTINGS"] = RemoteSettings;
+		info.Environment["GAME_CATALOGUE"] = Path.Combine(Root, "stubs/youtube");
+		info.Environment["LANG"] = Lang;
+		using var p = Process.Start(info);
+		p.StandardInput.Write(commands.Replace("; ", "\n") + "\n");
+		p.StandardInput.Close();
+		var output = p.StandardOutput.ReadToEnd();
+		p.WaitForExit();
+		return output;
+	}
+
+	/// <summary>The save data as the game wrote it (decrypted with the game's Crypt).</summary>
+	public Dictionary<string, string> Save() =>
+		JsonConvert.DeserializeObject<Dictionary<string, string>>(Crypt.Decrypt(File.ReadAllText(Path.Combine(SaveDir, "ejsavedata.dat"))));
+
+	/// <summary>The lines of the last `show` in the output.</summary>
+	public static string[] LastShow(string output) =>
+		output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal)).Split('\n').Skip(2).TakeWhile(l => l.StartsWith("  ")).Select(l => l.Trim()).ToArray();
+
+	/// <summary>From the title to the search, past the news message.</summary>
+	public const string ToSearch = "wait 0.5; call MessagePanel.OnAction; call TitleScene.OnPlay; wait 1";
+
+	/// <summary>From the title to the play-mode panel of the search's first node for that word.</summary>
+	public static string ToPlayMode(string word) => ToSearch + "; type SearchInput " + word + "; call TubeSearch.OnSearch; wait 1; call VideoNode.OnSelected; wait 0.5";
+}
