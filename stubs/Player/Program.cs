@@ -90,7 +90,8 @@ public static class Program
 		foreach (var go in Engine.Objects)
 		{
 			var text = go.GetComponent<Text>();
-			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", "\\n"));
+			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+				Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", "\\n") + (text.color != Color.white ? " [" + text.color + "]" : ""));
 			var button = go.GetComponent<Button>();
 			if (button != null && button.colors.normalColor != ColorBlock.defaultColorBlock.normalColor) Console.WriteLine("  " + go.name + " marked " + button.colors.normalColor);
 			var slider = go.GetComponent<Slider>();
