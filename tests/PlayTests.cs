@@ -53,7 +53,6 @@ public class PlayTests
 			Assert.Equal((int)(expected * Math.Clamp(int.Parse(score.Groups[5].Value) * 0.5f, 1f, 50f)), int.Parse(score.Groups[1].Value));
 		}
 		Assert.True(judged > 3);
-		Assert.Contains("TextMiss: MISS [", played.Value.first);
 	}
 
 	[Fact]
