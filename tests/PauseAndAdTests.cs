@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>DESIGN.md jobs 10, 11 and 14: pause, timing adjust, game over and continue, ads and notifications.</summary>
+public class PauseAndAdTests
+{
+	const string ToPlay = "wait 0.5; call MessagePanel.OnAction; call TitleScene.OnPlay; wait 1; type SearchInput groove; call TubeSearch.OnSearch; wait 1; call VideoNode.OnSelected; wait 0.5; call PlayModePanel.OnPlay";
+
+	[Fact]
+	public void PauseAdjustsTheTimingWithinBoundsAndExitReturnsToTheSearch()
+	{
+		var player = new Player();
+		var adjust = string.Concat(Enumerable.Repeat("call Game.OnPlayAdjustPlus; ", 30));
+		var output = player.Run(ToPlay + "; wait 10; call Game.OnPlayPause; call Game.OnPlayPause; call Game.OnPlayAdjustPlus; call Game.OnPlayAdjustPlus; wait 0.1; show; "
+			+ "call Game.OnPlayAdjustMinus; call Game.OnPlayAdjustMinus; call Game.OnPlayAdjustMinus; wait 0.1; show; " + adjust + "wait 0.1; show; "
+			+ "call Game.OnPlayPauseContinue; wait 0.1; show; call Game.OnPlayPauseExit; wait 0.5; show");
+		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();
+		Assert.Contains("TextAdjust: +2", shows[0]);
+		Assert.Contains("panels: PanelPlay, PanelPlayPause", shows[0]);
+		Assert.Contains("TextAdjust: -1", shows[1]);
+		Assert.Contains("TextAdjust: +25", shows[2]);
+		Assert.Equal("25", player.Save()["adjustFrame"]);
+		Assert.Equal("panels: PanelPlay", shows[3][^1]);
+		Assert.Contains("PanelPlayMode(Clone)", shows[4][^1]);
+	}
+
+	[Fact]
+	public void GameOverContinuesOnceAfterTheAdWithACountdown()
+	{
+		var output = new Player().Run("call PlayModePanel.OnLevelHard; " + ToPlay.Replace("call PlayModePanel.OnPlay", "call PlayModePanel.OnLevelHard; call PlayModePanel.OnPlay")
+			+ "; wait 28; show; call GameOverPanel.OnContinueAds; call GameOverPanel.OnContinueAds; wait 3.1; show; wait 1.5; show; wait 2; show");
+		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();
+		Assert.Contains("panels: PanelPlay, PanelGameOver(Clone)", shows[0]);
+		Assert.Single(Regex.Matches(output, "interstitial shown"));
+		Assert.Contains(shows[1], l => l.StartsWith("TextCounter: 3"));
+		Assert.Contains(shows[2], l => l.StartsWith("TextCounter: 2"));
+		Assert.Equal("panels: PanelPlay", shows[3][^1]);
+	}
+
+	[Fact]
+	public void NotificationsAreScheduledFromTheSecondPlayAndTheBannerAfter30Seconds()
+	{
+		var player = new Player();
+		var first = player.Run(ToPlay + "; wait 45; call ResultPanel.OnResultNext; wait 1");
+		Assert.DoesNotContain("LocalNotification", first);
+		Assert.Contains("AppLovin: banner shown", first);
+		var second = player.Run(ToPlay + "; wait 45; call ResultPanel.OnResultNext; wait 1; call TubeSearch.OnBack; wait 0.1; call TitleScene.OnPlay; wait 1");
+		Assert.Single(Regex.Matches(second, "all cancelled"));
+		Assert.Contains("LocalNotification: in 82800 s YoutuBeat: That's my song!", second);
+		Assert.Contains("in 601200 s", second);
+		Assert.Contains("in 2588400 s", second);
+		Assert.Contains("AppLovin: banner hidden", second.Substring(second.LastIndexOf("call PlayModePanel.OnPlay")));
+	}
+}
