@@ -68,6 +68,7 @@ public class PlayTests
 		Assert.Contains("?vid=pno0000003C", first);
 		Assert.Contains("[TubeSearch]", first.Split("> show")[^1]);
 		Assert.Contains("TextBest: Best " + Count("Score") + " : MaxCombo " + Count("MaxCombo"), first.Split("> show")[^1]);
+		Assert.DoesNotContain("Error:", first);
 		var data = player.Save()["videoNotesData_pno0000003C"];
 		Assert.Contains("\"csvNotes\":\"1,2.383,0,0,  1,2.983,0,1,", data);
 		Assert.Contains("\"plays\":2", data);
