@@ -79,7 +79,6 @@ namespace UnityEngine
 		internal bool template, keep;
 		bool active = true;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
 		public GameObject gameObject => this;
 
@@ -114,7 +113,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		public T[] GetComponentsInChildren<T>() => transform.Walk().SelectMany(t => t.gameObject.components).OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
 		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
@@ -136,7 +134,6 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 		internal bool awakened, started;
@@ -146,13 +143,11 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_Enabled = true;
 		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-		public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -318,7 +313,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, src.transform.GetType()) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name, src.transform.GetType()) { tag = src.tag };
 			if (!src.activeSelf) go.SetActive(false);
 			map[src] = go;
 			map[src.transform] = go.transform;

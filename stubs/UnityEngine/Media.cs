@@ -147,9 +147,7 @@ namespace UnityEngine
 	{
 		public Vector3[] positions = new Vector3[2];
 		public float widthMultiplier = 1f;
-		public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
 		public Vector3 GetPosition(int index) => positions[index];
-		public void SetPosition(int index, Vector3 p) => positions[index] = p;
 	}
 
 	public static class Screen
@@ -298,7 +296,6 @@ namespace UnityEngine.Video
 		public double length => clip == null ? 0 : clip.length;
 		public double time { get => m_Time; set => m_Time = Math.Max(0, Math.Min(value, length)); }
 		public Texture texture => isPrepared ? blank : null;
-		public ulong frame => (ulong)(m_Time * 30);
 
 		public void Prepare()
 		{

@@ -29,7 +29,6 @@ namespace UnityEngine
 	{
 		/// <summary>The touches of this frame, as the host feeds them.</summary>
 		public static Touch[] touches = new Touch[0];
-		public static int touchCount => touches.Length;
 	}
 
 	public static class Application

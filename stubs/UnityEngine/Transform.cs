@@ -16,12 +16,9 @@ namespace UnityEngine
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
 		public Transform root => m_Parent == null ? this : m_Parent.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 		internal IEnumerable<Transform> Children() => children.ToArray();
 		internal IEnumerable<Transform> Walk() => new[] { this }.Concat(children.SelectMany(c => c.Walk()));
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
