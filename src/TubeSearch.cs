@@ -49,6 +49,7 @@ public class TubeSearch : MonoBehaviour
 
 		if( rateUs )
 		{
+			rateUs = false;
 			ReviewManager.RequestReview();
 			return;
 		}

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>DESIGN.md jobs 10, 11 and 14: pause, timing adjust, game over and continue, ads and notifications.</summary>
@@ -51,5 +52,35 @@ public class PauseAndAdTests
 		Assert.Contains("in 601200 s", second);
 		Assert.Contains("in 2588400 s", second);
 		Assert.Contains("AppLovin: banner hidden", second.Substring(second.LastIndexOf("call PlayModePanel.OnPlay")));
+	}
+
+	[Fact]
+	public void BetweenPlaysAnInterstitialShowsOnceAdInterSecHasPassedThenThePlayModePanel()
+	{
+		var output = new Player().Run(ToPlay + "; wait 45; call ResultPanel.OnResultRetry; wait 45; call ResultPanel.OnResultNext; wait 1; show; wait 3; show; "
+			+ "call PlayModePanel.OnPlay; wait 45; call ResultPanel.OnResultNext; wait 1; show");
+		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();
+		Assert.Single(Regex.Matches(output, "interstitial shown"));
+		Assert.Equal(3, Regex.Matches(output, "TubePlayer PlayVideo").Count);
+		Assert.DoesNotContain("PanelPlayMode(Clone)", shows[0][^1]);
+		Assert.Contains("PanelPlayMode(Clone)", shows[1][^1]);
+		Assert.Contains("PanelPlayMode(Clone)", shows[2][^1]);
+	}
+
+	[Fact]
+	public void AThirdPlayWithFewMissesAsksOnceForAReview()
+	{
+		var player = new Player();
+		var early = player.Run(ToPlay + "; wait 45; call ResultPanel.OnResultNext; wait 1; call PlayModePanel.OnPlay; wait 45; call ResultPanel.OnResultNext; wait 4; show");
+		Assert.DoesNotContain("Rate Us", early);
+		var taps = Player.PerfectTaps(JsonConvert.DeserializeObject<VideoNotesData>(player.Save()["videoNotesData_pno0000003C"]).csvNotes);
+		var output = player.Run(ToPlay + "; " + taps + "wait 8; call ResultPanel.OnResultNext; wait 1; show; call MessagePanel.OnOk; wait 1; "
+			+ "call VideoNode.OnSelected; wait 0.5; call PlayModePanel.OnPlay; " + taps + "wait 8; call ResultPanel.OnResultNext; wait 4; show");
+		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();
+		Assert.Contains(shows[0], l => l.Contains("Rate Us"));
+		Assert.Single(Regex.Matches(output, "OpenURL market://details"));
+		Assert.DoesNotContain(shows[1], l => l.Contains("Rate Us"));
+		Assert.Contains("PanelPlayMode(Clone)", shows[1][^1]);
+		Assert.Equal("1", player.Save()["RateThisApp"]);
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -55,4 +56,33 @@ public class Player
 
 	/// <summary>From the title to the play-mode panel of the search's first node for that word.</summary>
 	public static string ToPlayMode(string word) => ToSearch + "; type SearchInput " + word + "; call TubeSearch.OnSearch; wait 1; call VideoNode.OnSelected; wait 0.5";
+
+	/// <summary>Runs the start program inside this process on the commands, leaving its objects for the test to read.</summary>
+	public string RunHere(string commands, string scene = "TitleScene")
+	{
+		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", RemoteSettings);
+		Environment.SetEnvironmentVariable("GAME_CATALOGUE", Path.Combine(Root, "stubs/youtube"));
+		var (input, output, printed) = (Console.In, Console.Out, new StringWriter());
+		Console.SetIn(new StringReader(commands.Replace("; ", "\n")));
+		Console.SetOut(printed);
+		try { Program.Main(new[] { scene }); }
+		finally { Console.SetIn(input); Console.SetOut(output); }
+		return printed.ToString();
+	}
+
+	/// <summary>down/up at each note of the saved video below the level's limit (Easy 2, Hard 3), read on the frame of its time.</summary>
+	public static string PerfectTaps(string csvNotes, int lvlLimit = 2)
+	{
+		// The cached video's clock starts 13 frames after OnPlay; a press is read on the next frame.
+		string taps = "";
+		int frame = 0;
+		foreach (var note in csvNotes.Split("  ").Select(r => r.Split(',')).Where(f => f.Length > 3 && f[0] != "999" && int.Parse(f[3]) < lvlLimit))
+		{
+			int at = (int)Math.Round(float.Parse(note[1], CultureInfo.InvariantCulture) * 60) + 12;
+			taps += "wait " + ((at - frame - 1) / 60f).ToString("F4", CultureInfo.InvariantCulture) + "; up PlayTouch; wait 0.0167; down PlayTouch; ";
+			frame = at;
+		}
+		return taps;
+	}
 }

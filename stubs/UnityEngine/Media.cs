@@ -235,6 +235,8 @@ namespace UnityEngine
 			this.url = url;
 			if (url.StartsWith("http://") || url.StartsWith("https://"))
 			{
+				// The device's network (Application.internetReachability): off, a request fails at once.
+				if (Application.internetReachability == NetworkReachability.NotReachable) { Fail("Cannot resolve destination host"); return; }
 				task = http.GetByteArrayAsync(url);
 				Engine.OnFrame += Poll;
 				return;
