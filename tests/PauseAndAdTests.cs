@@ -27,6 +27,19 @@ public class PauseAndAdTests
 	}
 
 	[Fact]
+	public void ExitingOwesAnInterstitialOnlyOnce45SecondsOfVideoHavePlayed()
+	{
+		// The first exit comes 66 s after the start (AdInterSec has passed) but at about 36 s of video; the second at about 47 s.
+		var output = new Player().Run("wait 0.5; call MessagePanel.OnAction; call TitleScene.OnPlay; wait 20; type SearchInput medley; call TubeSearch.OnSearch; wait 1; "
+			+ "call VideoNode.OnSelected; wait 0.5; call PlayModePanel.OnPlay; wait 44; call Game.OnPlayPause; call Game.OnPlayPauseExit; wait 1; "
+			+ "call PlayModePanel.OnPlay; wait 53; call Game.OnPlayPause; call Game.OnPlayPauseExit; wait 4; show");
+		var exits = output.Split("call Game.OnPlayPauseExit");
+		Assert.DoesNotContain("interstitial shown", exits[1]);
+		Assert.Contains("interstitial shown", exits[2]);
+		Assert.Contains("PanelPlayMode(Clone)", Player.LastShow(output)[^1]);
+	}
+
+	[Fact]
 	public void GameOverContinuesOnceAfterTheAdWithACountdown()
 	{
 		var output = new Player().Run("call PlayModePanel.OnLevelHard; " + ToPlay.Replace("call PlayModePanel.OnPlay", "call PlayModePanel.OnLevelHard; call PlayModePanel.OnPlay")
