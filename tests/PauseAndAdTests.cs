@@ -27,6 +27,17 @@ public class PauseAndAdTests
 	}
 
 	[Fact]
+	public void TheAdjustedTimingMovesThePlayClockOfTheNextPlay()
+	{
+		var player = new Player();
+		player.Run(ToPlay + "; wait 20; call Game.OnPlayPause; call Game.OnPlayAdjustPlus; call Game.OnPlayAdjustPlus; call Game.OnPlayPauseContinue; wait 20");
+		var taps = Player.PerfectTaps(JsonConvert.DeserializeObject<VideoNotesData>(player.Save()["videoNotesData_pno0000003C"]).csvNotes);
+		var evals = Regex.Matches(player.Run(ToPlay + "; " + taps), @"Eval dtframe=(\S+)").Select(m => m.Groups[1].Value).ToArray();
+		// Taps on the notes' frames are judged 2 frames late; the one long note's head follows the clock and shows 0.
+		Assert.Equal((17, 16), (evals.Length, evals.Count(dt => dt == "2.0")));
+	}
+
+	[Fact]
 	public void ExitingOwesAnInterstitialOnlyOnce45SecondsOfVideoHavePlayed()
 	{
 		// The first exit comes 66 s after the start (AdInterSec has passed) but at about 36 s of video; the second at about 47 s.
@@ -42,14 +53,16 @@ public class PauseAndAdTests
 	[Fact]
 	public void GameOverContinuesOnceAfterTheAdWithACountdown()
 	{
-		var output = new Player().Run("call PlayModePanel.OnLevelHard; " + ToPlay.Replace("call PlayModePanel.OnPlay", "call PlayModePanel.OnLevelHard; call PlayModePanel.OnPlay")
-			+ "; wait 28; show; call GameOverPanel.OnContinueAds; call GameOverPanel.OnContinueAds; wait 3.1; show; wait 1.5; show; wait 2; show");
+		var toGameOver = ToPlay.Replace("call PlayModePanel.OnPlay", "call PlayModePanel.OnLevelHard; call PlayModePanel.OnPlay") + "; wait 28; show; ";
+		var output = new Player().Run(toGameOver + "call GameOverPanel.OnContinueAds; call GameOverPanel.OnContinueAds; wait 3.1; show; wait 1.5; show; wait 2; show");
 		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();
 		Assert.Contains("panels: PanelPlay, PanelGameOver(Clone)", shows[0]);
 		Assert.Single(Regex.Matches(output, "interstitial shown"));
 		Assert.Contains(shows[1], l => l.StartsWith("TextCounter: 3"));
 		Assert.Contains(shows[2], l => l.StartsWith("TextCounter: 2"));
 		Assert.Equal("panels: PanelPlay", shows[3][^1]);
+		var exit = Player.LastShow(new Player().Run(toGameOver + "call GameOverPanel.OnExit; wait 1; show"));
+		Assert.Contains("PanelPlayMode(Clone)", exit[^1]);
 	}
 
 	[Fact]
