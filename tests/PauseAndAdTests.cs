@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>DESIGN.md jobs 10, 11 and 14: pause, timing adjust, game over and continue, ads and notifications.</summary>
@@ -31,7 +30,7 @@ public class PauseAndAdTests
 	{
 		var player = new Player();
 		player.Run(ToPlay + "; wait 20; call Game.OnPlayPause; call Game.OnPlayAdjustPlus; call Game.OnPlayAdjustPlus; call Game.OnPlayPauseContinue; wait 20");
-		var taps = Player.PerfectTaps(JsonConvert.DeserializeObject<VideoNotesData>(player.Save()["videoNotesData_pno0000003C"]).csvNotes);
+		var taps = Player.PerfectTaps(player.SavedNotes("pno0000003C"));
 		var evals = Regex.Matches(player.Run(ToPlay + "; " + taps), @"Eval dtframe=(\S+)").Select(m => m.Groups[1].Value).ToArray();
 		// Taps on the notes' frames are judged 2 frames late; the one long note's head follows the clock and shows 0.
 		Assert.Equal((17, 16), (evals.Length, evals.Count(dt => dt == "2.0")));
@@ -99,7 +98,7 @@ public class PauseAndAdTests
 		var player = new Player();
 		var early = player.Run(ToPlay + "; wait 45; call ResultPanel.OnResultNext; wait 1; call PlayModePanel.OnPlay; wait 45; call ResultPanel.OnResultNext; wait 4; show");
 		Assert.DoesNotContain("Rate Us", early);
-		var taps = Player.PerfectTaps(JsonConvert.DeserializeObject<VideoNotesData>(player.Save()["videoNotesData_pno0000003C"]).csvNotes);
+		var taps = Player.PerfectTaps(player.SavedNotes("pno0000003C"));
 		var output = player.Run(ToPlay + "; " + taps + "wait 8; call ResultPanel.OnResultNext; wait 1; show; call MessagePanel.OnOk; wait 1; "
 			+ "call VideoNode.OnSelected; wait 0.5; call PlayModePanel.OnPlay; " + taps + "wait 8; call ResultPanel.OnResultNext; wait 4; show");
 		var shows = output.Split("> show").Skip(1).Select(s => Player.LastShow("> show" + s)).ToArray();

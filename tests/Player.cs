@@ -23,6 +23,10 @@ public class Player
 		return dir;
 	}
 
+	/// <summary>The player's settings (environment variables) for this player.</summary>
+	(string, string)[] Settings() => new[] { ("GAME_SAVE_DIR", SaveDir), ("GAME_VERSION", Version), ("GAME_REMOTE_SETTINGS", RemoteSettings),
+		("GAME_CATALOGUE", Path.Combine(Root, "stubs/youtube")), ("LANG", Lang) };
+
 	/// <summary>The commands' output (what the program printed).</summary>
 	public string Run(string commands, string scene = "TitleScene")
 	{
@@ -30,11 +34,7 @@ public class Player
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Root,
 		};
-		info.Environment["GAME_SAVE_DIR"] = SaveDir;
-		info.Environment["GAME_VERSION"] = Version;
-		info.Environment["GAME_REMOTE_SETTINGS"] = RemoteSettings;
-		info.Environment["GAME_CATALOGUE"] = Path.Combine(Root, "stubs/youtube");
-		info.Environment["LANG"] = Lang;
+		foreach (var (name, value) in Settings()) info.Environment[name] = value;
 		using var p = Process.Start(info);
 		p.StandardInput.Write(commands.Replace("; ", "\n") + "\n");
 		p.StandardInput.Close();
@@ -46,6 +46,9 @@ public class Player
 	/// <summary>The save data as the game wrote it (decrypted with the game's Crypt).</summary>
 	public Dictionary<string, string> Save() =>
 		JsonConvert.DeserializeObject<Dictionary<string, string>>(Crypt.Decrypt(File.ReadAllText(Path.Combine(SaveDir, "ejsavedata.dat"))));
+
+	/// <summary>The notes that the game saved for that video (its csvNotes).</summary>
+	public string SavedNotes(string vid) => JsonConvert.DeserializeObject<VideoNotesData>(Save()["videoNotesData_" + vid]).csvNotes;
 
 	/// <summary>The lines of the last `show` in the output.</summary>
 	public static string[] LastShow(string output) =>
@@ -60,9 +63,7 @@ public class Player
 	/// <summary>Runs the start program inside this process on the commands, leaving its objects for the test to read.</summary>
 	public string RunHere(string commands, string scene = "TitleScene")
 	{
-		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
-		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", RemoteSettings);
-		Environment.SetEnvironmentVariable("GAME_CATALOGUE", Path.Combine(Root, "stubs/youtube"));
+		foreach (var (name, value) in Settings()) Environment.SetEnvironmentVariable(name, value);
 		var (input, output, printed) = (Console.In, Console.Out, new StringWriter());
 		Console.SetIn(new StringReader(commands.Replace("; ", "\n")));
 		Console.SetOut(printed);

@@ -148,7 +148,6 @@ public class ScenePartTests
 		var lang = Environment.GetEnvironmentVariable("LANG");
 		try
 		{
-			Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
 			player.RunHere("wait 0.0167");
 			var overlay = GameObject.Find("Overlay").GetComponent<Image>();
 			Assert.Equal(0.975f, overlay.color.a, 3);
@@ -156,7 +155,7 @@ public class ScenePartTests
 			Assert.Equal(0f, overlay.color.a);
 			Assert.Equal("PLAY", GameObject.Find("TextPlay").GetComponent<Text>().text);
 			Assert.Equal(12, GameObject.Find("TextCatch").GetComponent<Text>().fontSize);
-			Environment.SetEnvironmentVariable("LANG", "ja_JP.UTF-8");
+			player.Lang = "ja_JP.UTF-8";
 			player.RunHere("wait 0.0167");
 			Assert.Equal("あそぶ", GameObject.Find("TextPlay").GetComponent<Text>().text);
 		}
