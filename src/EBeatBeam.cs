@@ -71,8 +71,9 @@ public class EBeatBeam : MonoBehaviour {
             destinations[i].z = z;
             destinations[i+1].z = z;
 
-            // Only the first beam of each pair gets the fever-based alpha.
+            // Both beams of each pair get the fever-based alpha.
             renders[i].color = Util.Alpha(renders[i].color, alpha);
+            renders[i+1].color = Util.Alpha(renders[i+1].color, alpha);
         }
     }
 }

@@ -68,7 +68,7 @@ public class EffectChip : MonoBehaviour {
         // Physics steps once per frame, not per second: gravity 0.01, drag 2%.
         V.y -= 0.01f;
         V *= 0.98f;
-        R.w *= 0.95f;
+        RV.w *= 0.95f;
 
         float s = Util.SX(transform);
         // Shrinks by 0.0125 per frame; from size 0.4 the chip dies after about 28 frames.

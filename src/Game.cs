@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
@@ -69,6 +70,9 @@ public class Game : MonoBehaviour
             case Level.Hard:
                 noteLvlLimiter = 3;
                 break;
+            case Level.Crazy:
+                noteLvlLimiter = 4;
+                break;
         }
 
         panelPlay.SetActive(true);
@@ -91,7 +95,8 @@ public class Game : MonoBehaviour
 
         if (!analyzePlay)
         {
-            LoadNotes(EJSaveData.GetString("vid"));
+            // A stored CSV that fails to parse is analyzed again.
+            analyzePlay = LoadNotes(EJSaveData.GetString("vid"));
         }
 
         // A delta of 0 only refreshes the pause label and re-saves the stored adjustment.
@@ -436,7 +441,7 @@ public class Game : MonoBehaviour
         // Terminate.
         foreach (var note in notes)
         {
-            csv += (int)note.type + "," + note.sec.ToString("F3") + "," + note.meta + "," + note.lvl + "," + "  ";
+            csv += (int)note.type + "," + note.sec.ToString("F3", CultureInfo.InvariantCulture) + "," + note.meta + "," + note.lvl + "," + "  ";
             if (note.type == Note.Type.Terminate) break;
         }
 
@@ -465,10 +470,8 @@ public class Game : MonoBehaviour
         for (int i = 0; i < notes.Length; i++)
         {
             int type;
-            // Uses the current culture, so a device with comma decimals would misread the F3
-            // seconds.
             if (int.TryParse(split[i * 4], out type) &&
-                float.TryParse(split[i * 4 + 1], out notes[i].sec) &&
+                float.TryParse(split[i * 4 + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out notes[i].sec) &&
                 int.TryParse(split[i * 4 + 2], out notes[i].meta) &&
                 int.TryParse(split[i * 4 + 3], out notes[i].lvl))
             {
@@ -477,6 +480,7 @@ public class Game : MonoBehaviour
             else
             {
                 Debug.LogError("Failed to parse " + i);
+                notes = new Note[8192];
                 return true;
             }
         }

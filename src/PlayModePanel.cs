@@ -60,6 +60,7 @@ public class PlayModePanel : MonoBehaviour {
     IEnumerator DownloadThumb(Image uiImage, string url) {
         var www= new WWW(url);
         yield return www;
+        if(!string.IsNullOrEmpty(www.error)) yield break;
         var thumb= new Texture2D(
                 (int)uiImage.sprite.rect.width,
                 (int)uiImage.sprite.rect.height);

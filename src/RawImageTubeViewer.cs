@@ -31,7 +31,8 @@ public class RawImageTubeViewer : MonoBehaviour
 			StartCoroutine(resolver.GetDownloadUrls(
 				() =>
 				{
-					if (resolver.videoInfos == null) return;
+					// With no list or no 360p MP4 the url is left empty and nothing is played.
+					if (resolver.videoInfos == null || !resolver.videoInfos.Exists(info => info.VideoType == VideoType.Mp4 && info.Resolution == 360)) { url = string.Empty; return; }
 					foreach (var info in resolver.videoInfos) {
 						// Only the first MP4 at 360p is taken; the url may be set later by the
 						// decrypt coroutine.
@@ -49,7 +50,7 @@ public class RawImageTubeViewer : MonoBehaviour
 				}, vid, false));
 
 			while (url == null) yield return null;
-			Play(url);
+			if (url.Length > 0) Play(url);
 		}
 	}
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class TitleScene : MonoBehaviour {
@@ -7,12 +8,12 @@ public class TitleScene : MonoBehaviour {
         // Saves older than 1.3 are wiped. This requires Application.version to parse as a float.
         if(EJSaveData.GetFloat("ver", 0) < 1.3f) {
             EJSaveData.Clear();
-            EJSaveData.SetFloat("ver", float.Parse(Application.version));
+            EJSaveData.SetFloat("ver", float.Parse(Application.version, CultureInfo.InvariantCulture));
             EJSaveData.Save();
         }
         // Newer builds only raise the stored version and keep the data.
-        if(EJSaveData.GetFloat("ver", 0) < float.Parse(Application.version)) {
-            EJSaveData.SetFloat("ver", float.Parse(Application.version));
+        if(EJSaveData.GetFloat("ver", 0) < float.Parse(Application.version, CultureInfo.InvariantCulture)) {
+            EJSaveData.SetFloat("ver", float.Parse(Application.version, CultureInfo.InvariantCulture));
             EJSaveData.Save();
         }
         if(System.IO.File.Exists(YoutubeLight.YTDownloader.GetFilePath4())) YoutubeLight.YTDownloader.RemoveV4();

@@ -26,8 +26,8 @@ public class TubeAudioAnalyzer : MonoBehaviour
 		public float vol;
 	}
 	/// <summary>
-	/// Sized for notesMaxSec seconds at one sample per frame, assuming 60 frames per second; longer
-	/// playback overruns the array.
+	/// Sized for notesMaxSec seconds at one sample per frame, assuming 60 frames per second; later
+	/// samples are not taken.
 	/// </summary>
 	private SecVol[] secVols = new SecVol[notesMaxSec * 60];
 	/// <summary>
@@ -141,7 +141,9 @@ public class TubeAudioAnalyzer : MonoBehaviour
 			return;
 		}
 
-		if(sec < 2)
+		// Samples stop one slot before the arrays' end, which UpdateAnalyze may still read at
+		// deltasIndex.
+		if(sec < 2 || secVolIndex >= secVols.Length - 1)
 		{
 			return;
 		}
@@ -207,9 +209,6 @@ public class TubeAudioAnalyzer : MonoBehaviour
 		}
 		yield return null;
 
-		// Sentinel with infinite time so the pair loop can always look at i + 1 and keep the last
-		// real entry.
-		svList.Add(new SecVol(){sec = float.MaxValue, vol = 0});
 		List<SecVol> fixSvList = new List<SecVol>();
 		yield return null;
 
@@ -217,6 +216,9 @@ public class TubeAudioAnalyzer : MonoBehaviour
 		// no pair is that close.
 		while(true)
 		{
+			// Sentinel with infinite time, added on every pass, so the pair loop can always look at
+			// i + 1 and keep the last real entry.
+			svList.Add(new SecVol(){sec = float.MaxValue, vol = 0});
 			bool detected = false;
 			for(int i = 0 ; i < svList.Count - 1 ; i++)
 			{

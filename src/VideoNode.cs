@@ -56,6 +56,7 @@ public class VideoNode : MonoBehaviour
 
 		// ダウンロード完了を待つ
 		yield return www;
+		if( !string.IsNullOrEmpty(www.error) ) yield break;
 		
 		// Renderedへ代入
 		Texture2D tex = new Texture2D(128, 88);

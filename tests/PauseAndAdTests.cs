@@ -32,8 +32,8 @@ public class PauseAndAdTests
 		player.Run(ToPlay + "; wait 20; call Game.OnPlayPause; call Game.OnPlayAdjustPlus; call Game.OnPlayAdjustPlus; call Game.OnPlayPauseContinue; wait 20");
 		var taps = Player.PerfectTaps(player.SavedNotes("pno0000003C"));
 		var evals = Regex.Matches(player.Run(ToPlay + "; " + taps), @"Eval dtframe=(\S+)").Select(m => m.Groups[1].Value).ToArray();
-		// Taps on the notes' frames are judged 2 frames late; the one long note's head follows the clock and shows 0.
-		Assert.Equal((17, 16), (evals.Length, evals.Count(dt => dt == "2.0")));
+		// Taps on the notes' frames are judged 2 frames late.
+		Assert.Equal((17, 17), (evals.Length, evals.Count(dt => dt == "2.0")));
 	}
 
 	[Fact]

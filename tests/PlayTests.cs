@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -71,6 +73,9 @@ public class PlayTests
 		Assert.DoesNotContain("Error:", first);
 		var data = player.Save()["videoNotesData_pno0000003C"];
 		Assert.Contains("\"csvNotes\":\"1,2.383,0,0,  1,2.983,0,1,", data);
+		// The groove beats every 0.6 s: each analysis window keeps its last beat, so at most one beat in a row is left out.
+		var secs = player.SavedNotes("pno0000003C").Split("  ").Select(r => r.Split(',')).Where(f => f.Length > 3 && f[0] != "999").Select(f => float.Parse(f[1], System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		Assert.All(secs.Skip(1).Zip(secs), p => Assert.True(p.First - p.Second < 1.3f, p.ToString()));
 		Assert.Contains("\"plays\":2", data);
 	}
 
@@ -87,6 +92,31 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void TheCrazyLevelPlaysItsNotes()
+	{
+		var player = new Player();
+		player.Write(new Dictionary<string, string> { ["ver"] = "1.4", ["GameLevel"] = "3" });
+		var output = player.Run(Player.ToPlayMode("groove") + "; call PlayModePanel.OnPlay; wait 8.8; " + Taps);
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("Eval dtframe=", output);
+	}
+
+	[Fact]
+	public void NotesSavedOnACommaDecimalDeviceReadBackAndUnreadableOnesAreAnalysedAgain()
+	{
+		var player = new Player { Culture = "de-DE" };
+		player.Run(Player.ToPlayMode("groove") + "; call PlayModePanel.OnPlay; wait 8.8; " + Taps + "wait 5");
+		Assert.StartsWith("1,2.383,0,0,  1,2.983,0,1,", player.SavedNotes("pno0000003C"));
+
+		var older = new Player();
+		older.Write(new Dictionary<string, string> { ["ver"] = "1.4",
+			["videoNotesData_pno0000003C"] = JsonConvert.SerializeObject(new VideoNotesData { vid = "pno0000003C", csvNotes = "1,2,383,0,0,  1,2,983,0,1,  999,999,000,0,0,  " }) });
+		var output = older.Run(Player.ToPlayMode("groove") + "; call PlayModePanel.OnPlay; wait 10");
+		Assert.Contains("Failed to parse", output);
+		Assert.Contains("AnalyzeSamples2Notes", output);
+	}
+
+	[Fact]
 	public void AVideoThatCannotBeOpenedShowsTheErrorPanelThatReloads()
 	{
 		var output = new Player().Run(Player.ToPlayMode("stream") + "; call PlayModePanel.OnPlay; wait 1; show; call NetErrorPanel.OnNext; wait 1; show; call LoadingPanel.OnCancel; wait 1; show");
@@ -95,5 +125,7 @@ public class PlayTests
 		Assert.Equal(2, Regex.Matches(output, "YTDownloader Create").Count);
 		Assert.Contains("[TubeSearch]", shows[3]);
 		Assert.Contains("PanelPlayMode(Clone)", shows[3]);
+
+		Assert.Contains("NetErrorPanel(Clone)", new Player().Run(Player.ToPlayMode("cello") + "; call PlayModePanel.OnPlay; wait 1; show").Split("> show")[^1]);
 	}
 }

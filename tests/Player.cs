@@ -14,7 +14,7 @@ public class Player
 {
 	public static readonly string Root = FindRoot();
 	public readonly string SaveDir = Directory.CreateTempSubdirectory("save").FullName;
-	public string Version = "1.4", Lang = "en_US.UTF-8", RemoteSettings = Path.Combine(Root, "stubs/remote-settings.json");
+	public string Version = "1.4", Lang = "en_US.UTF-8", Culture = "", RemoteSettings = Path.Combine(Root, "stubs/remote-settings.json");
 
 	static string FindRoot()
 	{
@@ -25,7 +25,7 @@ public class Player
 
 	/// <summary>The player's settings (environment variables) for this player.</summary>
 	(string, string)[] Settings() => new[] { ("GAME_SAVE_DIR", SaveDir), ("GAME_VERSION", Version), ("GAME_REMOTE_SETTINGS", RemoteSettings),
-		("GAME_CATALOGUE", Path.Combine(Root, "stubs/youtube")), ("LANG", Lang) };
+		("GAME_CATALOGUE", Path.Combine(Root, "stubs/youtube")), ("LANG", Lang), ("GAME_CULTURE", Culture) };
 
 	/// <summary>The commands' output (what the program printed).</summary>
 	public string Run(string commands, string scene = "TitleScene")
@@ -46,6 +46,10 @@ public class Player
 	/// <summary>The save data as the game wrote it (decrypted with the game's Crypt).</summary>
 	public Dictionary<string, string> Save() =>
 		JsonConvert.DeserializeObject<Dictionary<string, string>>(Crypt.Decrypt(File.ReadAllText(Path.Combine(SaveDir, "ejsavedata.dat"))));
+
+	/// <summary>Writes save data as the game would, before a run.</summary>
+	public void Write(Dictionary<string, string> save) =>
+		File.WriteAllText(Path.Combine(SaveDir, "ejsavedata.dat"), Crypt.Encrypt(JsonConvert.SerializeObject(save)));
 
 	/// <summary>The notes that the game saved for that video (its csvNotes).</summary>
 	public string SavedNotes(string vid) => JsonConvert.DeserializeObject<VideoNotesData>(Save()["videoNotesData_" + vid]).csvNotes;

@@ -19,7 +19,7 @@ public class SearchTests
 		Assert.Equal(new[] { "Title: Drum Solo Session" }, Player.LastShow("> show" + shows[2]).Where(l => l.StartsWith("Title:")));
 		Assert.DoesNotContain("PanelWaitMask", shows[2]);
 		Assert.DoesNotContain("Title:", shows[3]);
-		Assert.Equal(7, Player.LastShow("> show" + shows[4]).Count(l => l.StartsWith("Title:")));
+		Assert.Equal(8, Player.LastShow("> show" + shows[4]).Count(l => l.StartsWith("Title:")));
 	}
 
 	[Fact]

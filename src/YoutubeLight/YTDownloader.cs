@@ -95,8 +95,9 @@ namespace YoutubeLight
 
 			StartCoroutine(resolver.GetDownloadUrls(
 				() => {
-				// Resolution failed: shows an error panel whose action reloads the current scene.
-				if(resolver.videoInfos == null)
+				// Resolution failed, or no 360p MP4 stream: shows an error panel whose action reloads the
+				// current scene.
+				if(resolver.videoInfos == null || !resolver.videoInfos.Exists(info => info.VideoType == VideoType.Mp4 && info.Resolution == 360))
 				{
 						// エラーはUI表示とて帰して再起動
 						NetErrorPanel.Create(
@@ -108,8 +109,7 @@ namespace YoutubeLight
 				List<VideoInfo> infos = resolver.videoInfos;
 				foreach(VideoInfo info in infos)
 				{
-					// Only the first 360p MP4 stream is used; if none exists downloadURL stays
-					// null and the wait below never ends.
+					// Only the first 360p MP4 stream is used.
 					if(info.VideoType == VideoType.Mp4 && info.Resolution == 360)
 					{
 							Debug.Log("info.FormatCode=" + info.FormatCode);

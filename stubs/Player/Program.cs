@@ -12,7 +12,7 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo(Environment.GetEnvironmentVariable("GAME_CULTURE") ?? "");
 		Scenes.Register();
 		Prefabs.Register();
 		Engine.Start(args.Length > 0 ? args[0] : "TitleScene");
@@ -34,7 +34,7 @@ public static class Program
 		switch (parts[0])
 		{
 		case "wait":
-			int frames = (int)Math.Round(float.Parse(rest) * 60);
+			int frames = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) * 60);
 			for (int i = 0; i < frames && !Engine.quit; i++) Engine.Frame();
 			break;
 		case "show": Show(); break;
@@ -51,7 +51,7 @@ public static class Program
 		case "touch":
 			// touch <x> <y> <Began|Moved|Stationary|Ended|Canceled>: one finger for the next frame
 			var t = rest.Split(' ');
-			Input.touches = new[] { new Touch { position = new Vector2(float.Parse(t[0]), float.Parse(t[1])), phase = Enum.Parse<TouchPhase>(t[2]) } };
+			Input.touches = new[] { new Touch { position = new Vector2(float.Parse(t[0], CultureInfo.InvariantCulture), float.Parse(t[1], CultureInfo.InvariantCulture)), phase = Enum.Parse<TouchPhase>(t[2]) } };
 			Engine.Frame();
 			Input.touches = new Touch[0];
 			break;
