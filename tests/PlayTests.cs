@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
-using Newtonsoft.Json;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>DESIGN.md jobs 6–9, 12 and 13: loading, analysis, obstacles, taps, the result and a later play.</summary>
@@ -74,7 +75,7 @@ public class PlayTests
 		var data = player.Save()["videoNotesData_pno0000003C"];
 		Assert.Contains("\"csvNotes\":\"1,2.383,0,0,  1,2.983,0,1,", data);
 		// The groove beats every 0.6 s: each analysis window keeps its last beat, so at most one beat in a row is left out.
-		var secs = player.SavedNotes("pno0000003C").Split("  ").Select(r => r.Split(',')).Where(f => f.Length > 3 && f[0] != "999").Select(f => float.Parse(f[1], System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		var secs = player.SavedNotes("pno0000003C").Split("  ").Select(r => r.Split(',')).Where(f => f.Length > 3 && f[0] != "999").Select(f => float.Parse(f[1], CultureInfo.InvariantCulture)).ToArray();
 		Assert.All(secs.Skip(1).Zip(secs), p => Assert.True(p.First - p.Second < 1.3f, p.ToString()));
 		Assert.Contains("\"plays\":2", data);
 	}
