@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>DESIGN.md jobs 10, 11 and 14: pause, timing adjust, game over and continue, ads and notifications.</summary>
+/// <summary>Pause, timing adjust, game over and continue, ads and notifications.</summary>
 public class PauseAndAdTests
 {
 	const string ToPlay = "wait 0.5; call MessagePanel.OnAction; call TitleScene.OnPlay; wait 1; type SearchInput groove; call TubeSearch.OnSearch; wait 1; call VideoNode.OnSelected; wait 0.5; call PlayModePanel.OnPlay";

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Xunit;
 
-/// <summary>DESIGN.md jobs 6–9, 12 and 13: loading, analysis, obstacles, taps, the result and a later play.</summary>
+/// <summary>Loading, analysis, obstacles, taps, the result and a later play.</summary>
 public class PlayTests
 {
 	static readonly string Taps = string.Concat(Enumerable.Repeat("down PlayTouch; wait 0.05; up PlayTouch; wait 0.1; ", 170));

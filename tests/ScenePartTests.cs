@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>DESIGN.md job 16, in the start program and engine stand-in within this process: scene parts, effects, sound, touch, panels, time and share.</summary>
+/// <summary>In the start program and engine stand-in within this process: scene parts, effects, sound, touch, panels, time and share.</summary>
 public class ScenePartTests
 {
 	/// <summary>What a Hard play of the groove, with a press on every note, leaves on the stage (an Easy play made the notes first).</summary>

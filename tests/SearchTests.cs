@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>DESIGN.md jobs 4 and 5: the video search and the play-mode panel.</summary>
+/// <summary>The video search and the play-mode panel.</summary>
 public class SearchTests
 {
 	[Fact]

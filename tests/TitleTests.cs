@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>DESIGN.md jobs 1–3: the title screen, its settings and its play button.</summary>
+/// <summary>The title screen, its settings and its play button.</summary>
 public class TitleTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>DESIGN.md job 15: the video test scene and the downloader demo.</summary>
+/// <summary>The video test scene and the downloader demo.</summary>
 public class VideoTestSceneTests
 {
 	static string Play(Player player, string input) =>
