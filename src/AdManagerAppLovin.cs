@@ -13,7 +13,7 @@ public class AdManagerAppLovin : MonoBehaviour
 		if( I != null ) return;
 
 		GameObject obj = new GameObject("ApplovinListener");
-		I = obj.AddComponent<AdManagerAppLovin>() as AdManagerAppLovin;
+		I = obj.AddComponent<AdManagerAppLovin>();
 		DontDestroyOnLoad(I.gameObject);
 
 		AppLovin.SetSdkKey("YOUR_APPLOVIN_SDK_KEY");

@@ -21,9 +21,7 @@ public class CameraUtil : MonoBehaviour
 	{
 		if( fixedCamera != null )
 		{
-			int width  = fixWidth;
-			int height = fixHeight;
-			Rect rect = calc_aspect( width, height, out resolutionScale );
+			Rect rect = calc_aspect( fixWidth, fixHeight, out resolutionScale );
 
 			foreach( Camera cam in fixedCamera )
 			{
@@ -39,7 +37,7 @@ public class CameraUtil : MonoBehaviour
 
 	Rect calc_aspect( float width, float height, out float res_scale )
 	{
-	    float aspect_target = (float)width / (float)height;           // 固定解像度の縦横比
+	    float aspect_target = width / height;           // 固定解像度の縦横比
 	    float aspect_screen = (float)Screen.width / (float)Screen.height;  // Screenの縦横比
 	    float aspect_ratio = aspect_screen / aspect_target;
 	    Rect rect = new Rect(0,0,1,1);

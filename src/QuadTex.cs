@@ -6,8 +6,7 @@ public class QuadTex : MonoBehaviour
 	void Start()
 	{
 		meshFilter = gameObject.AddComponent<MeshFilter>();
-		var mesh = CreateMesh();
-		meshFilter.mesh = mesh;
+		meshFilter.mesh = CreateMesh();
 	}
 
 	Mesh CreateMesh()

@@ -43,7 +43,7 @@ public class RunLane : MonoBehaviour
     {
         for (int i = 0; i < lanes.Length; ++i)
         {
-            lanes[i] = Instantiate(Resources.Load<GameObject>("Prefab/Env/Lane"), transform) as GameObject;
+            lanes[i] = Instantiate(Resources.Load<GameObject>("Prefab/Env/Lane"), transform);
         }
     }
 

@@ -50,7 +50,7 @@ public class Runner : MonoBehaviour
     public static void Create()
     {
         // Instantiate
-        Runner runner = Instantiate(Resources.Load("Prefab/Runner/RunnerSphere", typeof(Runner))) as Runner;
+        Instantiate(Resources.Load("Prefab/Runner/RunnerSphere", typeof(Runner)));
     }
 
     void Awake()

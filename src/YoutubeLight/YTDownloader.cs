@@ -33,12 +33,12 @@ namespace YoutubeLight
 		static string GetFilePath()
 		{
 			// Persistent cached download; v.mp4 is a temporary copy handed to the video players.
-			return Application.persistentDataPath + "/" + Path.GetFileName("local");
+			return Application.persistentDataPath + "/local";
 		}
 
 		public static string GetFilePath4()
 		{
-			return Application.persistentDataPath + "/" + Path.GetFileName("v.mp4");
+			return Application.persistentDataPath + "/v.mp4";
 		}
 
 		void Awake()
