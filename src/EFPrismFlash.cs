@@ -27,7 +27,7 @@ public class EFPrismFlash : MonoBehaviour {
         mesh = new Mesh();
         SetupMesh();
         // Each angular segment is a quad made of two triangles sharing vertices k+1 and k+2.
-        int[] ts = new int[16*6];
+        int[] ts = new int[angleCount*6];
         for (int i=0; i<angleCount; ++i) {
             int j = i * 6, k = i * 2;
             ts[j+0] = k+0; ts[j+1] = k+1; ts[j+2] = k+2;
@@ -55,7 +55,7 @@ public class EFPrismFlash : MonoBehaviour {
 
     private void SetupMesh() {
         float angle = 0;
-        float step = 2f * Mathf.PI / 16f;
+        float step = 2f * Mathf.PI / angleCount;
 
         float rnear = radius - width * 0.5f;
         float rfar = radius + width * 0.5f;

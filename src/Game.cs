@@ -179,7 +179,7 @@ public class Game : MonoBehaviour
             var type = notes[noteIndex].type;
             var randi = noteRand.i();
             // Maps the random int to about 0..1, assuming Rand.i stays within 0..65535.
-            var randf = randi * (1f / 65535f);
+            var randf = randi * (1f / Rand.iMax);
 
             var level = (float)GetLevel();
             // Easy is 0, which would make the check below always pass; 0.1 gives it a small chance

@@ -191,17 +191,17 @@ public class PlayModePanel : MonoBehaviour {
     /// the same values.
     /// </summary>
     public void OnLevelEasy() {
-        EJSaveData.SetInt("GameLevel", 0);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Easy);
         Setup();
     }
 
     public void OnLevelNormal() {
-        EJSaveData.SetInt("GameLevel", 1);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Normal);
         Setup();
     }
 
     public void OnLevelHard() {
-        EJSaveData.SetInt("GameLevel", 2);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Hard);
         Setup();
     }
 
@@ -209,17 +209,17 @@ public class PlayModePanel : MonoBehaviour {
     /// 0, 1 and 2 stand for x10, x15 and x20 through Game.GetSpeed.
     /// </summary>
     public void OnSpeed10() {
-        EJSaveData.SetInt("GameSpeed", 0);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x10);
         Setup();
     }
 
     public void OnSpeed15() {
-        EJSaveData.SetInt("GameSpeed", 1);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x15);
         Setup();
     }
 
     public void OnSpeed20() {
-        EJSaveData.SetInt("GameSpeed", 2);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x20);
         Setup();
     }
 }

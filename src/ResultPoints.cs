@@ -20,7 +20,7 @@ public class ResultPoints {
     public Grade grade;
 
     public ResultPoints() {
-        evals= new int[4];
+        evals= new int[(int)Note.Eval.Total];
     }
 
     public int Get(Note.Eval eval) {

@@ -32,7 +32,7 @@ public class ReviewManager
 
 	public static void OnClickFun()
 	{
-		Application.OpenURL("market://details?id=com.Rendavex.YoutuBeat");
+		Application.OpenURL("market://details?id=" + AppInfo.GooglePlayID);
 	}
 
 	public static void OnClickNoThanks()

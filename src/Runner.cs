@@ -145,7 +145,7 @@ public class Runner : MonoBehaviour
     public void SetLaneChange()
     {
         // Toggles between two lanes, matching Game.maxLanes.
-        lane = (lane + 1) % 2;
+        lane = (lane + 1) % Game.maxLanes;
         meshRenderer.material.color = Color.cyan;
         colorFadeCo = colorFadeCoM;
     }

@@ -83,32 +83,32 @@ public class SettingsPanel : MonoBehaviour {
     }
 
     public void OnLevelEasy() {
-        EJSaveData.SetInt("GameLevel", 0);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Easy);
         Start();
     }
 
     public void OnLevelNormal() {
-        EJSaveData.SetInt("GameLevel", 1);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Normal);
         Start();
     }
 
     public void OnLevelHard() {
-        EJSaveData.SetInt("GameLevel", 2);
+        EJSaveData.SetInt("GameLevel", (int)Game.Level.Hard);
         Start();
     }
 
     public void OnSpeed10() {
-        EJSaveData.SetInt("GameSpeed", 0);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x10);
         Start();
     }
 
     public void OnSpeed15() {
-        EJSaveData.SetInt("GameSpeed", 1);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x15);
         Start();
     }
 
     public void OnSpeed20() {
-        EJSaveData.SetInt("GameSpeed", 2);
+        EJSaveData.SetInt("GameSpeed", (int)Game.Speed.x20);
         Start();
     }
 

@@ -47,7 +47,7 @@ public class TapNote : MonoBehaviour
 		pTap = Instantiate(Resources.Load("Prefab/Note/TapNoteFast", typeof(TapNote))) as TapNote;
 		pTap.type = Note.Type.Fast;
 		pTap.noteSec = sec;
-		pTap.noteSpeed = -0.35f;
+		pTap.noteSpeed = -fastSpeed;
 		return pTap;
 	}
 
