@@ -29,10 +29,10 @@ public class AccelNote : TapNote {
     }
 
     private void AccelZ(float dt) {
-        // merr < 1 while the note is still approaching (dt < 0); after the hit time the note falls
+        // progress < 1 while the note is still approaching (dt < 0); after the hit time the note falls
         // back to linear motion.
-        float merr = 1f - -dt/period;
-        if (merr<1f) {
+        float progress = 1f - -dt/period;
+        if (progress<1f) {
             // 最終速度(プレイヤー速度減算)
             float sp2 = (Runner.I.speed * (1f+-noteSpeed));
             

@@ -25,11 +25,11 @@ public class FallNote : TapNote {
         float dist = Distance();
 
         // 前半部分 (dist + 20f / 6f).Clamp01は出現位置の調整用
-        float upservalue = Mathf.Clamp01((dist + 20f) / 6f);
-        Util.SetPY(transform, 10f - 10f * upservalue);
+        float fallRate = Mathf.Clamp01((dist + 20f) / 6f);
+        Util.SetPY(transform, 10f - 10f * fallRate);
     
         // Scale grows from 0 to 1 as dist goes from -20 to -19.
-        float sizer = Mathf.Clamp01((dist + 20f));
-        Util.SetS(transform, sizer);
+        float size = Mathf.Clamp01((dist + 20f));
+        Util.SetS(transform, size);
     }
 }

@@ -99,8 +99,8 @@ public class GameCamera : MonoBehaviour
         else
         {
             // Driven by video time, so pausing the video also freezes the camera.
-            var delta = Game.Sec() - prevSec;
-            ratio = Mathf.Clamp01(ratio + delta * this.delta);
+            var deltaSec = Game.Sec() - prevSec;
+            ratio = Mathf.Clamp01(ratio + deltaSec * delta);
             var eased = ExMath.Hermite(0f, 1f, 0f, 0f, ratio);
             p = Vector3.Lerp(p0, p1, eased);
             // A tiny bias keeps the rotation off an exact endpoint.

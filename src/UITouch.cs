@@ -94,7 +94,7 @@ public class UITouch : MonoBehaviour
     void Update()
     {
         // Indexed by TouchPhase: Began, Moved, Stationary, Ended, Canceled.
-        var sz = new State[] { State.Press, State.Touch, State.Touch, State.Release, State.Release };
+        var phaseStates = new State[] { State.Press, State.Touch, State.Touch, State.Release, State.Release };
         {
             foreach (var a in areaList)
             {
@@ -108,7 +108,7 @@ public class UITouch : MonoBehaviour
             Vector2 p = ScreenToWorld(it.position);
             // v is this frame's finger movement in the same camera-relative space.
             Vector2 v = p - ScreenToWorld(it.position - it.deltaPosition);
-            State state = sz[(int)it.phase];
+            State state = phaseStates[(int)it.phase];
             EvaluateTouchAreas(p, v, state);
         }
     }
